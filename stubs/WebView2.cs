@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Web.WebView2 where the Edge WebView2 runtime is missing (every system but Windows):
 // only the members that ProductConfiguratorBrowserWebView uses. It renders and fetches nothing; it keeps the
-// pages navigated to, so Back works, and the scripts it is given. PostWebMessageFromPage is not in the real API:
-// it delivers what a page posts with window.chrome.webview.postMessage.
+// pages navigated to, so Back works, and the scripts it is given. Not in the real API: DocumentCreatedScripts and
+// ExecutedScripts, and PostWebMessageFromPage, which delivers what a page posts with window.chrome.webview.postMessage.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
