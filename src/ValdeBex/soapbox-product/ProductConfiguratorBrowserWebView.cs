@@ -77,12 +77,11 @@ namespace ProductConfigurator
         private void CoreWebView2_WebMessageReceived(object sender, CoreWebView2WebMessageReceivedEventArgs e)
         {
             JsonObject jsonObject = JsonConvert.DeserializeObject<JsonObject>(e.WebMessageAsJson);
-            string key;
-            if ((key = jsonObject.Key) == null || !(key == "click"))
+            if (jsonObject.Key != "click")
                 return;
             ChangeCopyToExport();
             clickedTyped = Uri.UnescapeDataString(WebUtility.UrlDecode(jsonObject.Value));
-            if (clipboard.ClipboardText != null && clickedTyped.Contains("icon-svg icon-clipboard") && clickedTyped.ToString().Length < 5000)
+            if (clipboard.ClipboardText != null && clickedTyped.Contains("icon-svg icon-clipboard") && clickedTyped.Length < 5000)
             {
                 ProductConfiguration = clipboard.ClipboardText;
                 Close();
