@@ -25,7 +25,7 @@ namespace ProductConfigurator
 
         private SharpClipboard clipboard;
 
-        private string clickedTyped;
+        private string clickedHtml;
 
         private string url;
 
@@ -80,8 +80,8 @@ namespace ProductConfigurator
             if (jsonObject.Key != "click")
                 return;
             ChangeCopyToExport();
-            clickedTyped = Uri.UnescapeDataString(WebUtility.UrlDecode(jsonObject.Value));
-            if (clipboard.ClipboardText != null && clickedTyped.Contains("icon-svg icon-clipboard") && clickedTyped.Length < 5000)
+            clickedHtml = Uri.UnescapeDataString(WebUtility.UrlDecode(jsonObject.Value));
+            if (clipboard.ClipboardText != null && clickedHtml.Contains("icon-svg icon-clipboard") && clickedHtml.Length < 5000)
             {
                 ProductConfiguration = clipboard.ClipboardText;
                 Close();
