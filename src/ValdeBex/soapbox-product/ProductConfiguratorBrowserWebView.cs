@@ -5,7 +5,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Net;
-using System.Resources;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using WK.Libraries.SharpClipboardNS;
@@ -138,7 +137,7 @@ namespace ProductConfigurator
             SuspendLayout();
             toolStrip1.AutoSize = false;
             toolStrip1.GripStyle = ToolStripGripStyle.Hidden;
-            toolStrip1.Items.AddRange(new ToolStripItem[2]
+            toolStrip1.Items.AddRange(new ToolStripItem[]
             {
             toolStripButton1,
             toolStripButton2
